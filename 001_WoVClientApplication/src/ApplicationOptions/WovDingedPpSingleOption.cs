@@ -1,0 +1,28 @@
+using System;
+using WoVClientApplicationDataTypes;
+
+namespace WoVClientApplication.ApplicationOptions
+{
+    #region Stream Option: WovDingedPpSingleOption
+    public class WovDingedPpSingleOption : WovStreamOption
+    {
+        public WovDingedPpSingleOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        {
+        }
+        public override string HelpText => "Register WoV Notification(Dinged, PreProcessed stream, single shoot)";
+
+        public override ConsoleKey Key => ConsoleKey.D1;
+
+        public override void Invoke()
+        {
+            base.Invoke();
+            _config.Dinged = true;
+            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypePreprocessed, true);
+            Console.ForegroundColor = ConsoleColor.DarkYellow;
+            Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypePreprocessed, true)");
+            Console.WriteLine("Now listening to key phrase...");
+            Console.ResetColor();
+        }
+    }
+    #endregion //StreamOption: WovDingedPpSingleOption
+}

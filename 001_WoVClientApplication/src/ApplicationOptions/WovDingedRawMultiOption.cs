@@ -1,0 +1,28 @@
+using System;
+using WoVClientApplicationDataTypes;
+
+namespace WoVClientApplication.ApplicationOptions
+{
+    #region Stream Option: WovDingedRawMultiOption
+    public class WovDingedRawMultiOption : WovStreamOption
+    {
+        public WovDingedRawMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        {
+        }
+        public override string HelpText => "Register WoV Notification(Dinged, RAW stream, multiple notifications)";
+
+        public override ConsoleKey Key => ConsoleKey.D6;
+
+        public override void Invoke()
+        {
+            base.Invoke();
+            _config.Dinged = true;
+            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypeRaw, false);
+            Console.ForegroundColor = ConsoleColor.DarkYellow;
+            Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypeRaw, false)");
+            Console.WriteLine("Now listening to key phrase...");
+            Console.ResetColor();
+        }
+    }
+    #endregion //StreamOption: WovDingedRawMultiOption
+}

@@ -1,0 +1,28 @@
+using System;
+using WoVClientApplicationDataTypes;
+
+namespace WoVClientApplication.ApplicationOptions
+{
+    #region Stream Option: WovDingedRawSingleOption
+    public class WovDingedRawSingleOption : WovStreamOption
+    {
+        public WovDingedRawSingleOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        {
+        }
+        public override string HelpText => "Register WoV Notification(Dinged, RAW stream, single shoot)";
+
+        public override ConsoleKey Key => ConsoleKey.D5;
+
+        public override void Invoke()
+        {
+            base.Invoke();
+            _config.Dinged = true;
+            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypeRaw, true);
+            Console.ForegroundColor = ConsoleColor.DarkYellow;
+            Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypeRaw, true)");
+            Console.WriteLine("Now listening to key phrase...");
+            Console.ResetColor();
+        }
+    }
+    #endregion //StreamOption: WovDingedRawSingleOption
+}

@@ -1,0 +1,4 @@
+namespace WoVClientApplication.Helpers
+{
+    public delegate void ModelAction(SpeakerModel _model);
+}
