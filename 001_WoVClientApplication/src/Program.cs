@@ -409,7 +409,7 @@ namespace WoVClientApplication
             var path =
                 $@"{AppDomain.CurrentDomain.BaseDirectory}Streams\{DateTime.Now:yyyy-MM-dd_HH-mm-ss.fff}{streamSuffix}.wav";
 
-            var format = new WaveFormatExtensible(_config.SampleRate, _config.BitDepth, _config.ContainerSize,
+            var format = new WaveFormatExtensible(_config.SampleRate, _config.ContainerSize,
                 isRaw ? _config.Channels : 1);
             using (var wr = new WaveFileWriter(path, format))
             {

@@ -24,7 +24,7 @@ namespace WoVSetupApplicationLib
             return errvalue;
         }
 
-        public IntelWoVErrorCodes Query(WoVSetupConfiguration wovSetupConfiguration)
+        public IntelWoVErrorCodes Query(ref WoVSetupConfiguration wovSetupConfiguration)
         {
             WoVSetupConfiguration wovSetupConfigurationInternal = new WoVSetupConfiguration();
             IntelWoVErrorCodes errvalue = IntelWovSetupDll.WSQuery(ref wovSetupConfigurationInternal);

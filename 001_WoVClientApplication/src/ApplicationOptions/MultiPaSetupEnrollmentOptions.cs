@@ -96,7 +96,7 @@ namespace WoVClientApplication.ApplicationOptions
             Console.ForegroundColor = ConsoleColor.Green;
             Console.WriteLine();
             var result = _config.EnrollmentHandle.DoModelAction(_config.EnrollmentHandle.RemoveEnrollment);
-            if (result != EnrollmentErrorCode.Ok)
+            if (result != EnrollmentErrorCode.MultiPaSuccess)
             {
                 ModePrinter.PrintTwoColorText("Cannot remove enrollment: ", $"{result}");
                 return;
@@ -125,7 +125,7 @@ namespace WoVClientApplication.ApplicationOptions
             Console.WriteLine();
             Console.WriteLine("Add speaker model by id.");
             var result = _config.EnrollmentHandle.DoModelAction(_config.EnrollmentHandle.AddSpeakerModel);
-            if (result != EnrollmentErrorCode.Ok)
+            if (result != EnrollmentErrorCode.MultiPaSuccess)
             {
                 ModePrinter.PrintTwoColorText("Cannot add model: ", $"{result}");
                 return;
@@ -153,7 +153,7 @@ namespace WoVClientApplication.ApplicationOptions
             Console.ForegroundColor = ConsoleColor.Green;
             Console.WriteLine();
             var result = _config.EnrollmentHandle.DoModelAction(_config.EnrollmentHandle.RemoveSpeakerModel);
-            if (result != EnrollmentErrorCode.Ok)
+            if (result != EnrollmentErrorCode.MultiPaSuccess)
             {
                 ModePrinter.PrintTwoColorText("Cannot remove model: ", $"{result}");
                 return;
@@ -181,7 +181,7 @@ namespace WoVClientApplication.ApplicationOptions
             Console.ForegroundColor = ConsoleColor.Green;
             Console.WriteLine();
             var result = _config.EnrollmentHandle.ChangeModel();
-            if (result != EnrollmentErrorCode.Ok)
+            if (result != EnrollmentErrorCode.MultiPaSuccess)
             {
                 ModePrinter.PrintTwoColorText("Cannot change model: ", $"{result}");
                 return;

@@ -28,9 +28,9 @@ namespace WoVClientApplication.ApplicationOptions
         public override void Invoke()
         {
             var languageList = new uint[] {};
-            var languageCount = (uint) 0;
+            var languageCount = (ushort) 0;
 
-            var errorCode = _multiPaApi.QueryCapabilities(_config.ApplicationGuid, ref languageCount,
+            var errorCode = _multiPaApi.QueryCapabilities(_config.ApplicationGuid, _config.ApplicationAcronym, ref languageCount,
                 ref languageList);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine(String.Format("QueryCapabilities(Guid: {0}, LangCnt: {1}, int[0])",_config.ApplicationGuid,languageCount));
@@ -42,7 +42,7 @@ namespace WoVClientApplication.ApplicationOptions
                 return;
             }
 
-            errorCode = _multiPaApi.QueryCapabilities(_config.ApplicationGuid, ref languageCount,
+            errorCode = _multiPaApi.QueryCapabilities(_config.ApplicationGuid, _config.ApplicationAcronym, ref languageCount,
                 ref languageList);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine(String.Format("QueryCapabilities(Guid: {0}, LangCnt: {1}, int[{2}])", _config.ApplicationGuid, languageCount, languageCount));

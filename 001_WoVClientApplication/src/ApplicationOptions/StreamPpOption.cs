@@ -6,7 +6,7 @@ namespace WoVClientApplication.ApplicationOptions
     #region Stream Option: StreamPpOption
     public class StreamPpOption : WovStreamOption
     {
-        public StreamPpOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        public StreamPpOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config, null)
         {
         }
         public override string HelpText => "Start PreProcessed stream";
@@ -16,7 +16,7 @@ namespace WoVClientApplication.ApplicationOptions
         public override void Invoke()
         {
             base.Invoke();
-            _wovApi.RegisterStreamHandler(CalrinoStreamType.IntelStreamTypePreprocessed);
+            _wovApi.RegisterStreamHandler(_config.ApplicationGuid, CalrinoStreamType.IntelStreamTypePreprocessed);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("RegisterStreamHandler(CalrinoStreamType.IntelStreamTypePreprocessed)");
             Console.ResetColor();

@@ -6,7 +6,7 @@ namespace WoVClientApplication.ApplicationOptions
     #region Stream Option: StreamRawOption
     public class StreamRawOption : WovStreamOption
     {
-        public StreamRawOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        public StreamRawOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config, null)
         {
         }
         public override string HelpText => "Start RAW stream";
@@ -16,7 +16,7 @@ namespace WoVClientApplication.ApplicationOptions
         public override void Invoke()
         {
             base.Invoke();
-            _wovApi.RegisterStreamHandler(CalrinoStreamType.IntelStreamTypeRaw);
+            _wovApi.RegisterStreamHandler(_config.ApplicationGuid, CalrinoStreamType.IntelStreamTypeRaw);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("RegisterStreamHandler(CalrinoStreamType.IntelStreamTypeRaw)");
             Console.ResetColor();

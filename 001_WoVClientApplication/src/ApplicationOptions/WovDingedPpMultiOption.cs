@@ -6,7 +6,7 @@ namespace WoVClientApplication.ApplicationOptions
     #region Stream Option: WovDingedPpMultiOption
     public class WovDingedPpMultiOption : WovStreamOption
     {
-        public WovDingedPpMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        public WovDingedPpMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config, null)
         {
         }
         public override string HelpText => "Register WoV Notification(Dinged, PreProcessed stream, multiple notifications)";
@@ -17,7 +17,7 @@ namespace WoVClientApplication.ApplicationOptions
         {
             base.Invoke();
             _config.Dinged = true;
-            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypePreprocessed, false);
+            _wovApi.RegisterNotificationHandler(_config.ApplicationGuid, CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypePreprocessed, false);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypePreprocessed, false)");
             Console.WriteLine("Now listening to key phrase...");

@@ -6,7 +6,7 @@ namespace WoVClientApplication.ApplicationOptions
     #region Stream Option: WovDingedRawMultiOption
     public class WovDingedRawMultiOption : WovStreamOption
     {
-        public WovDingedRawMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        public WovDingedRawMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config, null)
         {
         }
         public override string HelpText => "Register WoV Notification(Dinged, RAW stream, multiple notifications)";
@@ -17,7 +17,7 @@ namespace WoVClientApplication.ApplicationOptions
         {
             base.Invoke();
             _config.Dinged = true;
-            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypeRaw, false);
+            _wovApi.RegisterNotificationHandler(_config.ApplicationGuid, CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypeRaw, false);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDinged, CalrinoStreamType.IntelStreamTypeRaw, false)");
             Console.WriteLine("Now listening to key phrase...");

@@ -6,7 +6,7 @@ namespace WoVClientApplication.ApplicationOptions
     #region Stream Option: WovDinglessPpMultiOption
     public class WovDinglessPpMultiOption : WovStreamOption
     {
-        public WovDinglessPpMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        public WovDinglessPpMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config, null)
         {
         }
         public override string HelpText => "Register WoV Notification(Dingless, PreProcessed stream, multiple notifications)";
@@ -17,7 +17,7 @@ namespace WoVClientApplication.ApplicationOptions
         {
             base.Invoke();
             _config.Dinged = false;
-            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypePreprocessed, false);
+            _wovApi.RegisterNotificationHandler(_config.ApplicationGuid, CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypePreprocessed, false);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypePreprocessed, false)");
             Console.WriteLine("Now listening to key phrase...");

@@ -6,7 +6,7 @@ namespace WoVClientApplication.ApplicationOptions
     #region Stream Option: WovDinglessRawMultiOption
     public class WovDinglessRawMultiOption : WovStreamOption
     {
-        public WovDinglessRawMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        public WovDinglessRawMultiOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config, null)
         {
         }
         public override string HelpText => "Register WoV Notification(Dingless, RAW stream, multiple notifications)";
@@ -17,7 +17,7 @@ namespace WoVClientApplication.ApplicationOptions
         {
             base.Invoke();
             _config.Dinged = false;
-            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypeRaw, false);
+            _wovApi.RegisterNotificationHandler(_config.ApplicationGuid, CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypeRaw, false);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypeRaw, false)");
             Console.WriteLine("Now listening to key phrase...");

@@ -6,7 +6,7 @@ namespace WoVClientApplication.ApplicationOptions
     #region Stream Option: WovDinglessRawSingleOption
     public class WovDinglessRawSingleOption : WovStreamOption
     {
-        public WovDinglessRawSingleOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config)
+        public WovDinglessRawSingleOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config) : base(wovApi, config, null)
         {
         }
         public override string HelpText => "Register WoV Notification(Dingless, RAW stream, single shot)";
@@ -17,7 +17,7 @@ namespace WoVClientApplication.ApplicationOptions
         {
             base.Invoke();
             _config.Dinged = false;
-            _wovApi.RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypeRaw, true);
+            _wovApi.RegisterNotificationHandler(_config.ApplicationGuid, CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypeRaw, true);
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("RegisterNotificationHandler(CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypeRaw, true)");
             Console.WriteLine("Now listening to key phrase...");

@@ -5,9 +5,9 @@ namespace WoVClientApplicationDataTypes
 {
     [Serializable]
     [DataContract]
-    public class NotificationRecivedEventArgs : System.EventArgs, IWoVEventArgs
+    public class NotificationRecivedEventArgsBasic : System.EventArgs, IWoVEventArgs
     {
-        public NotificationRecivedEventArgs(IntelWoVErrorCodes status, bool discontinuity, uint phraseFrames, ushort keyPhraseId, ushort svScore, ushort kpdScore)
+        public NotificationRecivedEventArgsBasic(IntelWoVErrorCodes status, bool discontinuity, uint phraseFrames, ushort keyPhraseId, ushort svScore, ushort kpdScore)
         {
             Discontinuity = discontinuity;
             PhraseFrames = phraseFrames;
