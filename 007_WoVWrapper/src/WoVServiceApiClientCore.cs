@@ -8,6 +8,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
 using WoVClientApplicationDataTypes;
@@ -34,7 +35,6 @@ namespace WoVWrapper
             _logger = logger;
             _enableToastNotifications = enableToastNotifications;
             _binding = new NetTcpBinding(SecurityMode.None);
-            _binding.SendTimeout = TimeSpan.MaxValue;
             _binding.ReceiveTimeout = TimeSpan.MaxValue;
             _binding.MaxBufferSize = Int32.MaxValue;
             _binding.MaxReceivedMessageSize = Int32.MaxValue;
@@ -163,16 +163,15 @@ namespace WoVWrapper
         {
             while (true)
             {
-                var serviceManager = CreateServiceManager();
                 try
                 {
+                    var serviceManager = CreateServiceManager();
                     var terminate = serviceManager.Terminate;
                     ((ICommunicationObject)serviceManager).Close();
                     return;
                 }
-                catch (CommunicationException)
+                catch (Exception ex) when (ex is CommunicationException || ex is SocketException)
                 {
-                    ((ICommunicationObject)serviceManager).Abort();
                 }
 
                 if (_host == null || _host.HasExited)
