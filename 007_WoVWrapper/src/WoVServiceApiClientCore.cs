@@ -1,6 +1,6 @@
 /*
  * Client side of the host's contracts at net.tcp://localhost:<port>. While the host does not
- * answer, WoVWrapperHost.exe <port> is started from this assembly's folder, again whenever that
+ * answer, WoVWrapperHost.exe <port> is started from the client's folder, again whenever that
  * process has ended (its first start only registers its event source). Every callback of the
  * host is raised as WoVEventRecived with Id set to the port. When the client process ends,
  * Ctrl+C included, Terminate is set so that the host closes.
@@ -176,9 +176,8 @@ namespace WoVWrapper
 
                 if (_host == null || _host.HasExited)
                 {
-                    var folder = Path.GetDirectoryName(typeof(WoVServiceApiClientCore).Assembly.Location);
                     _logger($"Starting WoVWrapperHost.exe {_port}...");
-                    _host = Process.Start(new ProcessStartInfo(Path.Combine(folder, "WoVWrapperHost.exe"), _port.ToString())
+                    _host = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WoVWrapperHost.exe"), _port.ToString())
                     {
                         UseShellExecute = false
                     });
@@ -187,9 +186,18 @@ namespace WoVWrapper
             }
         }
 
+        /// <summary>
+        /// A host that has already ended needs no telling.
+        /// </summary>
         private void Terminate()
         {
-            CreateServiceManager().Terminate = true;
+            try
+            {
+                CreateServiceManager().Terminate = true;
+            }
+            catch (Exception ex) when (ex is CommunicationException || ex is SocketException)
+            {
+            }
         }
     }
 }
