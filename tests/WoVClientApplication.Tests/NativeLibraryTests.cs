@@ -1,0 +1,82 @@
+/*
+ * WoVSetupApplicationLib's calls through 006 and the WoV setup replacement, the host program's
+ * start messages, and the audio stand-in's refusal of calls out of order, through 006.
+ */
+using System;
+using System.Diagnostics;
+using System.IO;
+using WoVClientApplicationDataTypes;
+using WovClientApplicationWrapper;
+using WoVSetupApplicationLib;
+using Xunit;
+
+namespace WoVClientApplication.Tests
+{
+    public class NativeLibraryTests
+    {
+        [Fact]
+        public void WovIsSupported()
+        {
+            var isWovSupported = false;
+            Assert.Equal(IntelWoVErrorCodes.Success, new WoVSetupApplicationManagedWrapper().IsWovSupported(ref isWovSupported));
+            Assert.True(isWovSupported);
+        }
+
+        [Fact]
+        public void QueryReturnsWhatSetStored()
+        {
+            var wovSetup = new WoVSetupApplicationManagedWrapper();
+            Assert.Equal(IntelWoVErrorCodes.Success, wovSetup.Set(new WoVSetupConfiguration { UserSvSensitivity = 7, UserModelsPath = "models/übung" }));
+            var queried = new WoVSetupConfiguration();
+            Assert.Equal(IntelWoVErrorCodes.Success, wovSetup.Query(ref queried));
+            Assert.Equal(7u, queried.UserSvSensitivity);
+            Assert.Equal("models/übung", queried.UserModelsPath);
+        }
+
+        [Fact]
+        public void HostRegistersItsEventSourceOnFirstStartThenAsksForAPort()
+        {
+            var eventLog = Path.Combine(Path.GetTempPath(), "wov-tests-" + Guid.NewGuid());
+            Assert.Contains("Created IntelWoVClientAppHost EventSource, need to restart the application...", RunHost(eventLog));
+            Assert.Contains("Please specify service port number", RunHost(eventLog));
+        }
+
+        private static string RunHost(string eventLog)
+        {
+            var start = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WoVWrapperHost.exe"))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            start.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + eventLog;
+            using (var host = Process.Start(start))
+            {
+                var output = host.StandardOutput.ReadToEnd();
+                host.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void AudioCallsOutOfOrderAreRefused()
+        {
+            var buffer = IntPtr.Zero;
+            long size = 0;
+            uint flags = 0;
+            IntelAudioDll.LoadAudioDll();
+            Assert.Equal(IntelWoVErrorCodes.InvalidState, IntelAudioDll.Start());
+            Assert.Equal(IntelWoVErrorCodes.InvalidState, IntelAudioDll.Stop(false));
+            Assert.Equal(IntelWoVErrorCodes.InvalidState, IntelAudioDll.AudioDestroyStream());
+
+            Assert.Equal(IntelWoVErrorCodes.Success, IntelAudioDll.AudioCreateStream(CalrinoSpeechMode.INTEL_SPEECH_MODE_SPEECH_ONLY, CalrinoStreamType.IntelStreamTypeRaw, IntPtr.Zero));
+            Assert.Equal(IntelWoVErrorCodes.InvalidState, IntelAudioDll.GetBuffer(ref buffer, ref size, ref flags));
+            Assert.Equal(IntelWoVErrorCodes.Success, IntelAudioDll.Start());
+            Assert.Equal(IntelWoVErrorCodes.Success, IntelAudioDll.GetBufferRaw(ref buffer, ref size, ref flags));
+            Assert.Equal(9600, size);
+            Assert.Equal(IntelWoVErrorCodes.Success, IntelAudioDll.ReleaseBufferRaw(size));
+            Assert.Equal(IntelWoVErrorCodes.InvalidState, IntelAudioDll.ReleaseBufferRaw(size));
+            Assert.Equal(IntelWoVErrorCodes.Success, IntelAudioDll.AudioDestroyStream());
+            Assert.Equal(IntelWoVErrorCodes.InvalidState, IntelAudioDll.GetBuffer(ref buffer, ref size, ref flags));
+        }
+    }
+}
