@@ -217,62 +217,55 @@ int Stop(int arm)
     return result;
 }
 
-int GetBuffer(int16_t **startAddr, int64_t *size, uint32_t *bufferWarningFlags)
+/* Hands out the current chunk in a new buffer; the preprocessed stream moves on to the next chunk. */
+static int HandOut(int16_t **buffer, int channels, int16_t **startAddr, int64_t *size, uint32_t *bufferWarningFlags)
 {
     int result = WOV_INVALID_STATE;
     pthread_mutex_lock(&lock);
     if (started) {
-        free(ppBuffer);
-        ppBuffer = malloc(CHUNK_SAMPLES * sizeof(int16_t));
-        chunkStart = position;
-        *bufferWarningFlags = FillChunk(ppBuffer, 1);
-        Advance(CHUNK_SAMPLES);
-        *startAddr = ppBuffer;
-        *size = CHUNK_SAMPLES * sizeof(int16_t);
+        free(*buffer);
+        *buffer = malloc(CHUNK_SAMPLES * channels * sizeof(int16_t));
+        if (buffer == &ppBuffer)
+            chunkStart = position;
+        *bufferWarningFlags = FillChunk(*buffer, channels);
+        if (buffer == &ppBuffer)
+            Advance(CHUNK_SAMPLES);
+        *startAddr = *buffer;
+        *size = CHUNK_SAMPLES * channels * sizeof(int16_t);
         result = WOV_SUCCESS;
     }
     pthread_mutex_unlock(&lock);
     return result;
+}
+
+int GetBuffer(int16_t **startAddr, int64_t *size, uint32_t *bufferWarningFlags)
+{
+    return HandOut(&ppBuffer, 1, startAddr, size, bufferWarningFlags);
 }
 
 int GetBufferRaw(int16_t **startAddr, int64_t *size, uint32_t *bufferWarningFlags)
 {
-    int result = WOV_INVALID_STATE;
-    pthread_mutex_lock(&lock);
-    if (started) {
-        free(rawBuffer);
-        rawBuffer = malloc(CHUNK_SAMPLES * RAW_CHANNELS * sizeof(int16_t));
-        *bufferWarningFlags = FillChunk(rawBuffer, RAW_CHANNELS);
-        *startAddr = rawBuffer;
-        *size = CHUNK_SAMPLES * RAW_CHANNELS * sizeof(int16_t);
-        result = WOV_SUCCESS;
-    }
-    pthread_mutex_unlock(&lock);
-    return result;
+    return HandOut(&rawBuffer, RAW_CHANNELS, startAddr, size, bufferWarningFlags);
 }
 
 static int Release(int16_t **buffer)
 {
+    pthread_mutex_lock(&lock);
     int result = *buffer ? WOV_SUCCESS : WOV_INVALID_STATE;
     free(*buffer);
     *buffer = NULL;
+    pthread_mutex_unlock(&lock);
     return result;
 }
 
 int ReleaseBuffer(int64_t size)
 {
-    pthread_mutex_lock(&lock);
-    int result = Release(&ppBuffer);
-    pthread_mutex_unlock(&lock);
-    return result;
+    return Release(&ppBuffer);
 }
 
 int ReleaseBufferRaw(int64_t size)
 {
-    pthread_mutex_lock(&lock);
-    int result = Release(&rawBuffer);
-    pthread_mutex_unlock(&lock);
-    return result;
+    return Release(&rawBuffer);
 }
 
 /* The key phrase is the second of input that ends at the current position. */
