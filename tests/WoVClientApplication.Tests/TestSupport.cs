@@ -133,7 +133,8 @@ namespace WoVClientApplication.Tests
             .GetField("_host", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Client);
 
         /// <summary>
-        /// The host closes once its sessions have ended, as they do when a client process ends.
+        /// The host closes once its sessions have ended, as they do when a client process ends, and
+        /// the client core has set Terminate as it does then.
         /// </summary>
         public void Dispose()
         {
@@ -141,8 +142,7 @@ namespace WoVClientApplication.Tests
             {
                 ((ICommunicationObject)typeof(WoVServiceApiClientCore).GetField(channel, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Client)).Abort();
             }
-            ChannelFactory<IWoVServiceManager>.CreateChannel(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress($"net.tcp://localhost:{Port}")).Terminate = true;
+            typeof(WoVServiceApiClientCore).GetMethod("Terminate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Client, null);
             if (!Host.WaitForExit(30000))
             {
                 Host.Kill();
