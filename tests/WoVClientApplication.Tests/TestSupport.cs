@@ -133,16 +133,16 @@ namespace WoVClientApplication.Tests
             .GetField("_host", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Client);
 
         /// <summary>
-        /// The host closes once its sessions have ended, as they do when a client process ends, and
-        /// the client core has set Terminate as it does then.
+        /// As when a client process ends: the client core sets Terminate while its channels are
+        /// still open, then the channels end, and the host closes once its sessions have ended.
         /// </summary>
         public void Dispose()
         {
+            typeof(WoVServiceApiClientCore).GetMethod("Terminate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Client, null);
             foreach (var channel in new[] { "_wovApi", "_multiPaApi" })
             {
                 ((ICommunicationObject)typeof(WoVServiceApiClientCore).GetField(channel, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Client)).Abort();
             }
-            typeof(WoVServiceApiClientCore).GetMethod("Terminate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Client, null);
             if (!Host.WaitForExit(30000))
             {
                 Host.Kill();
