@@ -66,6 +66,7 @@ namespace WoVClientApplication.WoVWrapperHost
                         NetTcpBinding swb = new NetTcpBinding(SecurityMode.None);
                         serviceManage = ChannelFactory <IWoVServiceManager>.CreateChannel(swb,
                                                                  new EndpointAddress(baseAddress));
+                        ((ICommunicationObject)serviceManage).Open();
                         Console.WriteLine("Service started at: " + baseAddress);
                     }
                     catch (AddressAlreadyInUseException)
