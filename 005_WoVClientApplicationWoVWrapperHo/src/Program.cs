@@ -38,14 +38,14 @@ namespace WoVClientApplication.WoVWrapperHost
 
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(ErrorHandler);
 
-            String baseAddress = String.Concat("net.tcp://localhost:", Convert.ToString(args[0]));
-            NetTcpBinding b = new NetTcpBinding(SecurityMode.None);
+            String baseAddress = String.Concat("net.tcp://127.0.0.1:", Convert.ToString(args[0]));
+            NetTcpBinding b = new NetTcpBinding(SecurityMode.Transport);
             b.SendTimeout = TimeSpan.MaxValue;
             b.ReceiveTimeout = TimeSpan.MaxValue;
             b.OpenTimeout = TimeSpan.MaxValue;
             b.CloseTimeout = TimeSpan.MaxValue;
-            b.MaxBufferSize = Int32.MaxValue;
-            b.MaxReceivedMessageSize = 2147483647;
+            b.MaxBufferSize = 65536;
+            b.MaxReceivedMessageSize = 65536;
 
             try
             {
@@ -63,7 +63,7 @@ namespace WoVClientApplication.WoVWrapperHost
                     try
                     {
                         h.Open();
-                        NetTcpBinding swb = new NetTcpBinding(SecurityMode.None);
+                        NetTcpBinding swb = new NetTcpBinding(SecurityMode.Transport);
                         serviceManage = ChannelFactory <IWoVServiceManager>.CreateChannel(swb,
                                                                  new EndpointAddress(baseAddress));
                         ((ICommunicationObject)serviceManage).Open();

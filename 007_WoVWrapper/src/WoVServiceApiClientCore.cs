@@ -1,5 +1,5 @@
 /*
- * Client side of the host's contracts at net.tcp://localhost:<port>. While the host does not
+ * Client side of the host's contracts at net.tcp://127.0.0.1:<port>. While the host does not
  * answer, WoVWrapperHost.exe <port> is started from the client's folder, again whenever that
  * process has ended (its first start only registers its event source). Every callback of the
  * host is raised as WoVEventRecived with Id set to the port. When the client process ends,
@@ -34,11 +34,11 @@ namespace WoVWrapper
             _port = port;
             _logger = logger;
             _enableToastNotifications = enableToastNotifications;
-            _binding = new NetTcpBinding(SecurityMode.None);
+            _binding = new NetTcpBinding(SecurityMode.Transport);
             _binding.ReceiveTimeout = TimeSpan.MaxValue;
             _binding.MaxBufferSize = Int32.MaxValue;
             _binding.MaxReceivedMessageSize = Int32.MaxValue;
-            _address = new EndpointAddress($"net.tcp://localhost:{port}");
+            _address = new EndpointAddress($"net.tcp://127.0.0.1:{port}");
 
             WaitForHost();
             _wovApi = DuplexChannelFactory<IWoVServiceApiWrapper>.CreateChannel(new InstanceContext(this), _binding, _address);

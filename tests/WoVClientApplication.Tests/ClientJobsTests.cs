@@ -6,6 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Xml.Serialization;
@@ -51,6 +54,12 @@ namespace WoVClientApplication.Tests
         {
             Assert.Equal(2, _host.Log.Count(line => line == $"Starting WoVWrapperHost.exe {HostFixture.Port}..."));
             Assert.False(_host.Host.HasExited);
+            var outside = NetworkInterface.GetAllNetworkInterfaces().SelectMany(nic => nic.GetIPProperties().UnicastAddresses)
+                .Select(unicast => unicast.Address).FirstOrDefault(address => address.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(address));
+            if (outside != null)
+            {
+                Assert.Throws<SocketException>(() => new TcpClient().Connect(outside, HostFixture.Port));
+            }
             var output = Run(new WovGetStatusOption(_host.Client, Config), "[0] : IntelWovInterfaceNamespace.AudioQueryStreamFormat");
             Assert.Contains("[0] : IntelWovInterfaceNamespace.AudioQueryStreamFormat call exited with status INTEL_WOV_ERROR_NONE", output);
         }
