@@ -351,8 +351,10 @@ namespace WoVClientApplication
                         Console.ResetColor();
                     }
 
+                    _config.BufferMutex.WaitOne();
                     _config.BufferPp.Clear();
                     _config.BufferRaw.Clear();
+                    _config.BufferMutex.ReleaseMutex();
                 }
                 else
                 {

@@ -1,6 +1,7 @@
 /*
- * Program's own handlers and the options that need no host: arguments, silent mode, self-rearm,
- * the WovStream bounds, the key sets of each mode and the MultiPa vendor and language input.
+ * Program's own handlers and the options that need no host: arguments, silent mode, the buffers'
+ * mutex, self-rearm, the WovStream bounds, the key sets of each mode and the MultiPa vendor and
+ * language input.
  */
 using System;
 using System.Collections.Generic;
@@ -40,6 +41,8 @@ namespace WoVClientApplication.Tests
             ProgramAccess.Set("_workingMode", WorkingMode.Default);
             Assert.Equal(8760, ProgramAccess.Get<int>("_currentPort"));
             Assert.Equal(new Guid("A32BC456-ADB1-49BD-AD52-5D7F49488760"), ProgramAccess.Call("CreateGuid"));
+            Assert.True((bool)ProgramAccess.Call("CheckArguments", new List<string> { "18750" }));
+            Assert.Equal(new Guid("A32BC456-ADB1-49BD-AD52-5D7F49498750"), ProgramAccess.Call("CreateGuid"));
             Assert.False(string.IsNullOrEmpty(typeof(RuntimeConfig).Assembly.GetCustomAttribute<AssemblyDescriptionAttribute>().Description));
         }
 
@@ -62,6 +65,20 @@ namespace WoVClientApplication.Tests
             Assert.Contains("[1] : Received Wake up Phrase notification!, PhraseFrames: 1600 Discontinuity: False KeyPhraseId: 1 SvScore: 2", output);
             Assert.Empty(_config.BufferPp);
             Assert.Contains("[0] : Shown call exited with status InvalidState", output);
+        }
+
+        [Fact]
+        public void AWakePhraseEmptiesTheBuffersOnlyOnceTheirReaderLetsGo()
+        {
+            _config.BufferPp.AddRange(new byte[4]);
+            _config.BufferMutex.WaitOne();
+            var notification = new Thread(() => ConsoleOutput.Capture(() => ProgramAccess.PrintNotification(this, new NotificationRecivedEventArgsBasic(IntelWoVErrorCodes.Success, false, 0, 0, 0, 0)), null)) { IsBackground = true };
+            notification.Start();
+            Thread.Sleep(300);
+            Assert.Equal(4, _config.BufferPp.Count);
+            _config.BufferMutex.ReleaseMutex();
+            notification.Join();
+            Assert.Empty(_config.BufferPp);
         }
 
         [Fact]

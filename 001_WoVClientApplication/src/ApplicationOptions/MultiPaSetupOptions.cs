@@ -199,6 +199,7 @@ namespace WoVClientApplication.ApplicationOptions
         {
             Console.WriteLine($"Provide language name in form xx-XX/xxXX:");
             Validate(Console.ReadLine());
+            _refreshDisplay();
         }
 
         private void Validate(string vendorLanguage)

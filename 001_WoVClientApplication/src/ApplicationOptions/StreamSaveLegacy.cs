@@ -22,10 +22,12 @@ namespace WoVClientApplication.ApplicationOptions
         public override void Invoke()
         {
             var outFile = new StringBuilder();
+            _config.BufferMutex.WaitOne();
             outFile.Append(
                 _saveStream(_config.IsRaw, ((!_config.IsRaw) ? _config.BufferPp : _config.BufferRaw), ""));
             _config.BufferPp.Clear();
             _config.BufferRaw.Clear();
+            _config.BufferMutex.ReleaseMutex();
 
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("Created wave file out of received buffer: {0}", outFile);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using WoVClientApplicationDataTypes;
 
@@ -9,6 +10,10 @@ namespace WoVClientApplication.ApplicationOptions
     public abstract class WovStreamOption : WovOption
     {
         private readonly Func<bool, List<byte>, string, string> _saveStream;
+        /// <summary>
+        /// The loop of the latest farfield option; an earlier one ends when its delay is over.
+        /// </summary>
+        private static CancellationTokenSource _listening;
 
         public WovStreamOption(IWoVServiceApiWrapper wovApi, RuntimeConfig config, Func<bool, List<byte>, string, string> saveStream)
             : base(wovApi, config)
@@ -26,10 +31,12 @@ namespace WoVClientApplication.ApplicationOptions
 
         protected async void ListenForStream()
         {
-            while (true)
+            _listening?.Cancel();
+            var listening = _listening = new CancellationTokenSource();
+            while (!listening.IsCancellationRequested)
             {
                 await Task.Delay(_config.MaxFileSizeInSec*1000);
-                if (_config.BufferPp.Count > 0 || _config.BufferRaw.Count > 0)
+                if (!listening.IsCancellationRequested && (_config.BufferPp.Count > 0 || _config.BufferRaw.Count > 0))
                 {
                     DumpStream();
                 }
@@ -47,8 +54,12 @@ namespace WoVClientApplication.ApplicationOptions
                     _config.BufferPp.Clear();
                     _config.BufferRaw.Clear();
             }
-            catch
+            catch (Exception e)
             {
+                Console.ForegroundColor = ConsoleColor.Red;
+                Console.WriteLine($"Saving wave file failed: {e.Message}");
+                Console.ResetColor();
+                return;
             }
             finally
             {

@@ -6,8 +6,10 @@ namespace WoVClientApplication.Helpers
     {
         public static Guid AssignGuid(int portNumer)
         {
-            Console.WriteLine(string.Format("A32BC456-ADB1-49BD-AD52-5D7F4948{0}", portNumer.ToString("0000")));
-            return new Guid(string.Format("A32BC456-ADB1-49BD-AD52-5D7F4948{0}", portNumer.ToString("0000")));
+            // 4948 and the port as a sum (49488750 for port 8750), so that a port of five digits
+            // still leaves twelve in the last group.
+            Console.WriteLine(string.Format("A32BC456-ADB1-49BD-AD52-5D7F{0}", 49480000 + portNumer));
+            return new Guid(string.Format("A32BC456-ADB1-49BD-AD52-5D7F{0}", 49480000 + portNumer));
         }
 
         public static Guid AssignGuid(string guid)
