@@ -45,6 +45,8 @@ namespace WoVClientApplicationLib
                 IntelAudioDll.AudioDestroyStream();
             }
             IntelAudioDll.FreeAudioDll();
+            kpdEvent.Dispose();
+            stopEvent.Dispose();
         }
 
         public void SetNewApiSupport(Boolean useNewApi)
@@ -71,7 +73,7 @@ namespace WoVClientApplicationLib
             {
                 UInt32 useUniqueIdSpecificQuery = 0;
                 errorResponse = IntelAudioDll.AudioQueryStreamFormat(ref micArrayChannels, ref loopbackChannels, ref micArrayStreamFormatBitDepth, ref micArrayStreamFormatContainerSize, ref useUniqueIdSpecificQuery);
-                OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.AudioQueryStreamFormat"));
+                OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.AudioQueryStreamFormat"));
             }
             else
             {
@@ -83,7 +85,7 @@ namespace WoVClientApplicationLib
                     ref micArrayChannels, 
                     ref loopbackChannels, 
                     ref micArrayDeviceCount);
-                OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVQuery"));
+                OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVQuery"));
             }
 
             if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
@@ -104,7 +106,7 @@ namespace WoVClientApplicationLib
                 if (micArrayDeviceCount > 0)
                 {
                     errorResponse = IntelAudioDll.AudioMicArrayQuery(ref micArrayGeometryWrapperStruct);
-                    OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVMicArrayQuery"));
+                    OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVMicArrayQuery"));
                     if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
                     {
                         geom.UsVersion = micArrayGeometryWrapperStruct.UsVersion;
@@ -155,7 +157,7 @@ namespace WoVClientApplicationLib
                 errorResponse = IntelAudioDll.AudioCreateStream(calrinoSpeechMode, calrinoStreamType, kpdEvent.SafeWaitHandle.DangerousGetHandle());
             }
 
-            OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, String.Format("IntelWovInterfaceNamespace.WOVCreateStream({0}, {1})", calrinoSpeechMode.ToString(), calrinoStreamType.ToString())));
+            OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, String.Format("IntelWovInterfaceNamespace.WOVCreateStream({0}, {1})", calrinoSpeechMode.ToString(), calrinoStreamType.ToString())));
 
             _singleEvent = singleEvent;
             _streamCreated = true;
@@ -172,7 +174,7 @@ namespace WoVClientApplicationLib
                         {
                             _streamStarted = false;
                             errorResponse = IntelAudioDll.Stop(false);
-                            OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Stop(false)"));
+                            OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Stop(false)"));
                             if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE != errorResponse)
                                 return;
                         }
@@ -193,21 +195,21 @@ namespace WoVClientApplicationLib
                         Int16 _scoreNorm = 0;
                         Boolean _repeat = false;
 
-                        if (_isNewApiSupported && _versionMajor > 1 && _versionMinor > 1)
+                        if (_isNewApiSupported && (_versionMajor > 1 || _versionMajor == 1 && _versionMinor > 1))
                         {
                             errorResponse = IntelAudioDll.AudioWuPNotifQuery(ref _endFrame, ref _startFrame,
                                 ref _repeat,  ref _voiceId, ref _dataType, ref _technicalFlag,
                                 ref _phraseId, ref _scoreRaw, ref _scoreNorm);
-                            OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVWuPNotifQuery"));
-                            this.OnWoVNotificationExtendedRecived(this, new NotificationRecivedEventArgsExtended(errorResponse, _technicalFlag, _voiceId,
+                            OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVWuPNotifQuery"));
+                            this.OnWoVNotificationExtendedRecived?.Invoke(this, new NotificationRecivedEventArgsExtended(errorResponse, _technicalFlag, _voiceId,
                                 _dataType, _endFrame, _startFrame, _repeat, _phraseId, (UInt16)_scoreRaw, (UInt16)_scoreNorm));
 
                         }
                         else
                         {
                             errorResponse = IntelAudioDll.AudioWuPNotifQuery(ref _comId, ref _trainFlags, ref _technicalFlag, ref _phraseId, ref _scoreRaw, ref _scoreNorm);
-                            OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVWuPNotifQuery"));
-                            this.OnWoVNotificationRecived(this, new NotificationRecivedEventArgsBasic(errorResponse, _technicalFlag, _trainFlags, _phraseId, (UInt16)_scoreRaw, (UInt16)_scoreNorm));
+                            OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVWuPNotifQuery"));
+                            this.OnWoVNotificationRecived?.Invoke(this, new NotificationRecivedEventArgsBasic(errorResponse, _technicalFlag, _trainFlags, _phraseId, (UInt16)_scoreRaw, (UInt16)_scoreNorm));
                         }
 
                         if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
@@ -215,7 +217,7 @@ namespace WoVClientApplicationLib
                             
                             _whileLoopRunning = true;
                             errorResponse = IntelAudioDll.Start();
-                            OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Start"));
+                            OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Start"));
                             if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
                                 _streamStarted = true;
 
@@ -251,16 +253,17 @@ namespace WoVClientApplicationLib
                 errorResponse = IntelAudioDll.AudioCreateStream(CalrinoSpeechMode.INTEL_SPEECH_MODE_SPEECH_ONLY, streamType, IntPtr.Zero);
             }
 
-            OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, String.Format("IntelWovInterfaceNamespace.WOVCreateStream(INTEL_SPEECH_MODE_SPEECH_ONLY, {0})", streamType)));
+            OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, String.Format("IntelWovInterfaceNamespace.WOVCreateStream(INTEL_SPEECH_MODE_SPEECH_ONLY, {0})", streamType)));
            
             _streamCreated = true;
 
             if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
             {
                 errorResponse = IntelAudioDll.Start();
-                OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Start"));
+                OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Start"));
                 if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
                 {
+                    _streamStarted = true;
                     _whileLoopRunning = true;
                     while (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
                     {
@@ -281,7 +284,7 @@ namespace WoVClientApplicationLib
                         else
                         {
                             errorResponse = IntelAudioDll.Stop(false);
-                            OnWoVStatusRecived(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Stop"));
+                            OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.Stop"));
                             _streamStarted = false;
                             if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE != errorResponse)
                                 return;
@@ -299,7 +302,7 @@ namespace WoVClientApplicationLib
             Thread.Sleep(getBufferTimeInterval + 100);
             _streamStarted = false;
             var errorResponse = IntelAudioDll.Stop(!_singleEvent);
-            OnWoVStatusRecived(this, 
+            OnWoVStatusRecived?.Invoke(this, 
                 new StatusNotificationEventArgs(errorResponse, String.Format("IntelWovInterfaceNamespace.Stop({0})", (!_singleEvent).ToString())));
         }
 
@@ -331,7 +334,7 @@ namespace WoVClientApplicationLib
         {
             _streamCreated = false;
             var errorResponse = IntelAudioDll.AudioDestroyStream();
-            OnWoVStatusRecived(this, 
+            OnWoVStatusRecived?.Invoke(this, 
                 new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVDestroyStream"));
         }
 
@@ -354,7 +357,7 @@ namespace WoVClientApplicationLib
             
             if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE != errorResponse)
             {
-                OnWoVStatusRecived(this, 
+                OnWoVStatusRecived?.Invoke(this, 
                     new StatusNotificationEventArgs(errorResponse, String.Format("IntelWovInterfaceNamespace.GetBuffer{0}", streamTypeToString)));
                 return;
             }
@@ -366,7 +369,7 @@ namespace WoVClientApplicationLib
                     Byte[] outputByteArr = new Byte[outputBufferSize];
                     System.Runtime.InteropServices.Marshal.Copy(outputBuffer, outputByteArr, 0, Convert.ToInt32(outputBufferSize));
 
-                    OnWoVStreamBufferRecived(this, 
+                    OnWoVStreamBufferRecived?.Invoke(this, 
                         new StreamBufferRecivedEventArgs(errorResponse, outputByteArr, riseEdgeSampleIndex, CalrinoStreamType.INTEL_STREAM_TYPE_LOOPBACK == _streamType));
 
                     if (CalrinoStreamType.INTEL_STREAM_TYPE_FAR_FROM_FIELD_PRE_PROCESSED == _streamType || !_isFfSupported)
@@ -380,7 +383,7 @@ namespace WoVClientApplicationLib
                     
                     if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE != errorResponse)
                     {
-                        OnWoVStatusRecived(this, 
+                        OnWoVStatusRecived?.Invoke(this, 
                             new StatusNotificationEventArgs(errorResponse, String.Format("IntelWovInterfaceNamespace.ReleaseBuffer{0}", streamTypeToString)));
                         return;
                     }

@@ -1,11 +1,16 @@
 /*
  * WoVSetupApplicationLib's calls through 006 and the WoV setup replacement, the host program's
- * start messages, and the audio stand-in's refusal of calls out of order, through 006.
+ * start messages, 003's notification for a driver's version, and the audio stand-in's refusal of
+ * calls out of order, through 006.
  */
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using WoVClientApplicationDataTypes;
+using WoVClientApplicationLib;
 using WovClientApplicationWrapper;
 using WoVSetupApplicationLib;
 using Xunit;
@@ -55,6 +60,26 @@ namespace WoVClientApplication.Tests
                 host.WaitForExit();
                 return output;
             }
+        }
+
+        /// <summary>
+        /// A driver of version 2.0 with the new API, and no one listening to the status events.
+        /// </summary>
+        [Fact]
+        public void ADriverOfVersionTwoZeroGivesTheExtendedNotificationWithNoStatusListener()
+        {
+            var wrapper = new WoVClientApplicationManagedWrapper();
+            typeof(WoVClientApplicationManagedWrapper).GetField("_versionMinor", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wrapper, 0u);
+            wrapper.SetNewApiSupport(true);
+            Assert.Equal(IntelWoVErrorCodes.Success, wrapper.GetWoVQueryStatus(Guid.NewGuid(), new WoVQueryStatus()));
+
+            var extended = new ManualResetEventSlim();
+            wrapper.OnWoVNotificationExtendedRecived += (sender, args) => extended.Set();
+            var session = Task.Run(() => wrapper.WoVRegisterNotificationHandle(Guid.NewGuid(), CalrinoSpeechMode.IntelSpeechModeDingless, CalrinoStreamType.IntelStreamTypePreprocessed, true));
+            var notified = extended.Wait(5000);
+            wrapper.WoVUnregisterNotificationHandle();
+            session.Wait(5000);
+            Assert.True(notified);
         }
 
         [Fact]
