@@ -1,6 +1,7 @@
 /*
  * The client's jobs through its own joins: options and Program's handlers over the client core, the
- * host it started, the service, 003, 006 and the native stand-ins.
+ * host it started, the service, WoVClientApplicationLib, WovClientApplicationWrapper and the native
+ * stand-ins.
  */
 using System;
 using System.Collections.Generic;

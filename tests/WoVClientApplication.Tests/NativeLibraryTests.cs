@@ -1,7 +1,8 @@
 /*
- * WoVSetupApplicationLib's calls through 006 and the WoV setup replacement, the host program's
- * start messages, 003's notification for a driver's version, and the audio stand-in's refusal of
- * calls out of order, through 006.
+ * WoVSetupApplicationLib's calls through WovClientApplicationWrapper and the WoV setup
+ * replacement, the host program's start messages, WoVClientApplicationLib's notification for a
+ * driver's version, and the audio stand-in's refusal of calls out of order, through
+ * WovClientApplicationWrapper.
  */
 using System;
 using System.Diagnostics;
