@@ -183,33 +183,33 @@ namespace WoVClientApplicationLib
                     }
                     else if (1 == index)
                     {
-                        UInt32 _comId = 0;
-                        UInt32 _trainFlags = 0;
-                        UInt32 _endFrame = 0;
-                        UInt32 _startFrame = 0;
-                        Boolean _technicalFlag = false;
-                        UInt32 _voiceId = 0;
-                        UInt32 _dataType = 0;
-                        UInt16 _phraseId = 0;
-                        Int16 _scoreRaw = 0;
-                        Int16 _scoreNorm = 0;
-                        Boolean _repeat = false;
+                        UInt32 onsetBufferFrames = 0;
+                        UInt32 phraseFrames = 0;
+                        UInt32 onsetBegin = 0;
+                        UInt32 onsetEnd = 0;
+                        Boolean discontinuity = false;
+                        UInt32 keyphraseBegin = 0;
+                        UInt32 keyphraseEnd = 0;
+                        UInt16 keyPhraseId = 0;
+                        Int16 svScore = 0;
+                        Int16 kpdScore = 0;
+                        Boolean onsetDiscontinuous = false;
 
                         if (_isNewApiSupported && (_versionMajor > 1 || _versionMajor == 1 && _versionMinor > 1))
                         {
-                            errorResponse = IntelAudioDll.AudioWuPNotifQuery(ref _endFrame, ref _startFrame,
-                                ref _repeat,  ref _voiceId, ref _dataType, ref _technicalFlag,
-                                ref _phraseId, ref _scoreRaw, ref _scoreNorm);
+                            errorResponse = IntelAudioDll.AudioWuPNotifQuery(ref onsetBegin, ref onsetEnd,
+                                ref onsetDiscontinuous,  ref keyphraseBegin, ref keyphraseEnd, ref discontinuity,
+                                ref keyPhraseId, ref svScore, ref kpdScore);
                             OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVWuPNotifQuery"));
-                            this.OnWoVNotificationExtendedRecived?.Invoke(this, new NotificationRecivedEventArgsExtended(errorResponse, _technicalFlag, _voiceId,
-                                _dataType, _endFrame, _startFrame, _repeat, _phraseId, (UInt16)_scoreRaw, (UInt16)_scoreNorm));
+                            this.OnWoVNotificationExtendedRecived?.Invoke(this, new NotificationRecivedEventArgsExtended(errorResponse, discontinuity, keyphraseBegin,
+                                keyphraseEnd, onsetBegin, onsetEnd, onsetDiscontinuous, keyPhraseId, (UInt16)svScore, (UInt16)kpdScore));
 
                         }
                         else
                         {
-                            errorResponse = IntelAudioDll.AudioWuPNotifQuery(ref _comId, ref _trainFlags, ref _technicalFlag, ref _phraseId, ref _scoreRaw, ref _scoreNorm);
+                            errorResponse = IntelAudioDll.AudioWuPNotifQuery(ref onsetBufferFrames, ref phraseFrames, ref discontinuity, ref keyPhraseId, ref svScore, ref kpdScore);
                             OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVWuPNotifQuery"));
-                            this.OnWoVNotificationRecived?.Invoke(this, new NotificationRecivedEventArgsBasic(errorResponse, _technicalFlag, _trainFlags, _phraseId, (UInt16)_scoreRaw, (UInt16)_scoreNorm));
+                            this.OnWoVNotificationRecived?.Invoke(this, new NotificationRecivedEventArgsBasic(errorResponse, discontinuity, phraseFrames, keyPhraseId, (UInt16)svScore, (UInt16)kpdScore));
                         }
 
                         if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
@@ -342,17 +342,17 @@ namespace WoVClientApplicationLib
         {
             IntPtr outputBuffer = default(IntPtr);
             Int64 outputBufferSize = 0;
-            UInt32 riseEdgeSampleIndex = 0;
+            UInt32 bufferWarningFlags = 0;
             IntelWoVErrorCodes errorResponse = IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE;
             string streamTypeToString = CalrinoStreamType.INTEL_STREAM_TYPE_FAR_FROM_FIELD_PRE_PROCESSED == _streamType ? "Pp" : "Raw";
        
             if (CalrinoStreamType.INTEL_STREAM_TYPE_FAR_FROM_FIELD_PRE_PROCESSED == _streamType || !_isFfSupported)
             {
-                errorResponse = IntelAudioDll.GetBuffer(ref outputBuffer, ref outputBufferSize, ref riseEdgeSampleIndex);
+                errorResponse = IntelAudioDll.GetBuffer(ref outputBuffer, ref outputBufferSize, ref bufferWarningFlags);
             }
             else
             {
-                errorResponse = IntelAudioDll.GetBufferRaw(ref outputBuffer, ref outputBufferSize, ref riseEdgeSampleIndex);
+                errorResponse = IntelAudioDll.GetBufferRaw(ref outputBuffer, ref outputBufferSize, ref bufferWarningFlags);
             }
             
             if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE != errorResponse)
@@ -370,7 +370,7 @@ namespace WoVClientApplicationLib
                     System.Runtime.InteropServices.Marshal.Copy(outputBuffer, outputByteArr, 0, Convert.ToInt32(outputBufferSize));
 
                     OnWoVStreamBufferRecived?.Invoke(this, 
-                        new StreamBufferRecivedEventArgs(errorResponse, outputByteArr, riseEdgeSampleIndex, CalrinoStreamType.INTEL_STREAM_TYPE_LOOPBACK == _streamType));
+                        new StreamBufferRecivedEventArgs(errorResponse, outputByteArr, bufferWarningFlags, CalrinoStreamType.INTEL_STREAM_TYPE_LOOPBACK == _streamType));
 
                     if (CalrinoStreamType.INTEL_STREAM_TYPE_FAR_FROM_FIELD_PRE_PROCESSED == _streamType || !_isFfSupported)
                     {
