@@ -89,8 +89,7 @@ namespace WoVClientApplication
             var ver = typeof(Program).Assembly.GetName().Version;
             // The banner text is read from the assembly description attribute, so the assembly has
             // to declare one.
-            var a = typeof(Program).Assembly.GetCustomAttribute<AssemblyDescriptionAttribute>();
-            var description = a.Description;
+            var description = typeof(Program).Assembly.GetCustomAttribute<AssemblyDescriptionAttribute>().Description;
             Console.ForegroundColor = ConsoleColor.White;
             Console.WriteLine(description);
             Console.ResetColor();
@@ -131,8 +130,7 @@ namespace WoVClientApplication
                 _keyPressedEvent.WaitOne();
                 // A key can trigger both a registered option and the fixed switch below; no
                 // matching option just skips the invoke.
-                var fout = _registeredOptions.FirstOrDefault(option => option.Key == _key);
-                fout?.Invoke();
+                _registeredOptions.FirstOrDefault(option => option.Key == _key)?.Invoke();
                 switch (_key)
                 {
                     case ConsoleKey.F1:

@@ -92,7 +92,7 @@ namespace WoVClientApplicationLib
             {
                 KsAudioMicArrayGeometry geom = new KsAudioMicArrayGeometry();
 
-                wov.Guid = Guid.Parse(guid.ToString());
+                wov.Guid = guid;
                 wov.Vendor = vendor;
                 wov.DspPreprocessingAvailable = dspPreprocessingAvailable;
                 wov.DinglessModeAvailable = dinglessModeAvailable;
@@ -109,7 +109,6 @@ namespace WoVClientApplicationLib
                     OnWoVStatusRecived?.Invoke(this, new StatusNotificationEventArgs(errorResponse, "IntelWovInterfaceNamespace.WOVMicArrayQuery"));
                     if (IntelWoVErrorCodes.INTEL_WOV_ERROR_NONE == errorResponse)
                     {
-                        geom.UsVersion = micArrayGeometryWrapperStruct.UsVersion;
                         geom.UsVersion = micArrayGeometryWrapperStruct.UsVersion;
                         geom.WVerticalAngleBegin = micArrayGeometryWrapperStruct.WVerticalAngleBegin;
                         geom.WVerticalAngleEnd = micArrayGeometryWrapperStruct.WVerticalAngleEnd;

@@ -38,7 +38,7 @@ namespace WoVClientApplication.WoVWrapperHost
 
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(ErrorHandler);
 
-            String baseAddress = String.Concat("net.tcp://127.0.0.1:", Convert.ToString(args[0]));
+            String baseAddress = String.Concat("net.tcp://127.0.0.1:", args[0]);
             NetTcpBinding b = new NetTcpBinding(SecurityMode.Transport);
             b.SendTimeout = TimeSpan.MaxValue;
             b.ReceiveTimeout = TimeSpan.MaxValue;

@@ -28,7 +28,7 @@ namespace WoVClientApplication.ApplicationOptions
         public override void Invoke()
         {
             var languageList = new uint[] {};
-            var languageCount = (ushort) 0;
+            ushort languageCount = 0;
 
             var errorCode = _multiPaApi.QueryCapabilities(_config.ApplicationGuid, _config.ApplicationAcronym, ref languageCount,
                 ref languageList);
@@ -47,7 +47,7 @@ namespace WoVClientApplication.ApplicationOptions
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine(String.Format("QueryCapabilities(Guid: {0}, LangCnt: {1}, int[{2}])", _config.ApplicationGuid, languageCount, languageCount));
             PrintResult(errorCode);
-            if (errorCode == 0)
+            if (errorCode == IntelMultiPaSetupErrorCodes.Success)
             {
                 Console.ForegroundColor = ConsoleColor.Gray;
                 Console.WriteLine(string.Format("Call exited with status: {0}", errorCode));

@@ -21,7 +21,7 @@ namespace WoVClientApplication.ApplicationOptions
             Console.ForegroundColor = ConsoleColor.DarkYellow;
             Console.WriteLine("GetWoVStatus() : {0}", retVal.ToString());
             Console.ResetColor();
-            if (retVal == 0)
+            if (retVal == IntelWoVErrorCodes.Success)
             {
                 var channels = (int)(status.MicArrayChannels + status.LoopbackChannels);
                 _config.Channels = channels;
